@@ -22,6 +22,7 @@ public class ParseComplex
     public const double centesimal2Rad = 0.015707963267948967;
     public readonly string sImFn = "logtwo|logten|acosh|acoth|acsch|asech|asinh|atanh|floor|round|norm|conj|coth|csch|sech|acos|acot|acsc|asec|asin|atan|cosh|sign|sinh|sqrt|tanh|abs|cos|cot|csc|exp|log|sec|sin|sqr|tan|ln|re|im";
     public Dictionary<string, Complex> vars = new Dictionary<string, Complex>();
+    Dictionary<string, Complex> evalVars;
     public ParseComplex()
     {
 
@@ -140,6 +141,7 @@ public class ParseComplex
         Complex rslt;
         try
         {
+            evalVars = vars;
             iC = 0;
             LP = 0;
             RP = 0;
@@ -213,6 +215,8 @@ public class ParseComplex
                     CultureInfo = new CultureInfo(ms.Groups["cult"].Value);
                     return "";
                 }
+                else
+                    l = Array.IndexOf(Global10.vSubstitute, s);
             }
         }
         catch (Exception ex)
@@ -296,7 +300,7 @@ public class ParseComplex
                 // sign.
                 Complex Expont = Token(ref expSign);
                 if (expSign == -1)
-                    Expont.opChgSgn();
+                    Expont = -Expont;
                 rslt = Complex.opPow(rslt, Expont);
             }
         }
@@ -470,7 +474,7 @@ public class ParseComplex
                         rslt = Complex.i;
                     else
                     {
-                        if (!(vars.TryGetValue(m.Value, out rslt)))
+                        if (!(evalVars.TryGetValue(m.Value, out rslt)))
                             throw new Exception("\r\n" + errorAt(iC));
                     }
 
@@ -486,7 +490,7 @@ public class ParseComplex
                 {
                     if (m.Value == "e")
                         rslt = new Complex(2.71828182845904523536);
-                    else if (m.Value == "pi")
+                    else if (Strings.LCase(m.Value) == "pi")
                         rslt = new Complex(3.14159265358979323846);
                     Advance();
                     return rslt;
@@ -1111,7 +1115,7 @@ public class ParseComplex
             // Eliminar prefijo
             str = str[0] == '&' ? Strings.Mid(str, 3) : str;
 
-            if (Regex.IsMatch(str, "(?i)" + sUnclude + "(-i)"))
+            if (Regex.IsMatch(str, "(?i)" + sUnclude + "(?-i)"))
                 return ret;
             // InStr is 1-based; after subtracting one, nDot is the 0-based index of the point.
             // Without a point it is the length, so every digit counts as integer part.

@@ -13,12 +13,12 @@ static class Module1
             try
             {
                 // Loops until a non-empty line is entered; expr is reset to "" at the end of each
-                // pass so the prompt shows again.
+                // pass so the prompt shows again. The end of the input counts as "s".
                 while (expr == "")
                 {
                     Console.WriteLine("Please, type in the expression to calculate (s to exit):");
 
-                    expr = Console.ReadLine();
+                    expr = Console.ReadLine() ?? "s";
                 }
                 // Checked before timing so the exit letter is never evaluated as an expression.
                 if (expr == "s")

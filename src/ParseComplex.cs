@@ -517,24 +517,28 @@ public class ParseComplex
             if (m.Groups["fn"].Success)
             {
                 // The function token is kept because Advance moves m; its argument is one operand
-                // read by Token, so "sin 2+1" is sin(2)+1.
+                // read by Token, so "sin 2+1" is sin(2)+1; the argument keeps its own sign.
                 var m_ = m;
                 Advance();
-                rslt = Token(ref sign);
+                int argSign = 1;
+                rslt = Token(ref argSign);
+                if (argSign == -1)
+                    rslt = -rslt;
                 rslt = new Complex(EvalFn(m_.Value, rslt));
             }
 
             else if (m.Groups["lop"].Success)
             {
-                // Factorial needs a real, whole operand; the loop multiplies by every integer
-                // below it down to 2, so 5 gives 5*4*3*2 = 120.
+                // Factorial needs a real, whole, non-negative operand (0! is 1); the loop multiplies
+                // by every integer below it down to 2, so 5 gives 5*4*3*2 = 120.
                 if (m.Value == "!")
                 {
                     if (rslt == null || !rslt.IsReal())
                         throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
                     double ra = rslt.ToDouble();
-                    if (ra != Math.Floor(ra))
+                    if (ra != Math.Floor(ra) || ra < 0)
                         throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
+                    ra = Math.Max(ra, 1);
                     for (int k = ((int)ra - 1); k >= (2); k += -1)
                         ra *= k;
                     rslt = new Complex(ra);
@@ -547,7 +551,7 @@ public class ParseComplex
                     // the shift count truncated to int. "not" is prefix and uses only the right
                     // operand.
                     var m_ = m;
-                    string FunOp = m.Value;
+                    string FunOp = Strings.LCase(m.Value);
                     Advance();
                     double Re1 = 0;
                     if (FunOp != "not")
@@ -558,11 +562,14 @@ public class ParseComplex
                     }
 
                     double Re2 = 0;
-                    var exIm = Token(ref sign);
+                    int rightSign = 1;
+                    var exIm = Token(ref rightSign);
+                    if (rightSign == -1)
+                        exIm = -exIm;
                     if (exIm.IsReal() == false)
                         throw new ArgumentOutOfRangeException();
                     Re2 = exIm.pRe.ToDouble;
-                    switch (m_.Value)
+                    switch (FunOp)
                     {
                         case "<<":
                             {
@@ -736,11 +743,11 @@ public class ParseComplex
         {
             int i = 0;
             for (i = 0; i <= iErr - 1; i++)
-                sErr = sErr + mc1[i].ToString();
-            sErr = sErr + " [ " + mc1[i].ToString() + " ] ";
+                sErr = sErr + mc[i].ToString();
+            sErr = sErr + " [ " + mc[i].ToString() + " ] ";
             i = i + 1;
-            for (; i <= mc1.Count - 2; i++)
-                sErr = sErr + mc1[i].ToString();
+            for (; i <= mc.Length - 2; i++)
+                sErr = sErr + mc[i].ToString();
         }
         catch (Exception ex)
         {
@@ -758,9 +765,10 @@ public class ParseComplex
         {
             fn = Strings.LCase(fn);
             bool bNoReal = false;
-            if (Global10.angleMode == Global10.AngleModes.degree)
+            bool bAngle = Regex.IsMatch(fn, "^(sin|cos|tan|sec|csc|cot)$");
+            if (bAngle && Global10.angleMode == Global10.AngleModes.degree)
                 cjoA *= new Complex(degree2Radians);
-            else if (Global10.angleMode == Global10.AngleModes.gradian)
+            else if (bAngle && Global10.angleMode == Global10.AngleModes.gradian)
                 cjoA *= new Complex(centesimal2Rad);
 
             // Dispatch first by name length and then by name, so each inner switch compares only
@@ -1077,7 +1085,7 @@ public class ParseComplex
         long cursBase = 10;
         bool ret = false;
         NumberStyles NumberStyle;
-        string sPoint = CultureInfo.NumberFormat.NumberDecimalSeparator;
+        string sPoint = ".";
         try
         {
             switch (Global10.curBase)

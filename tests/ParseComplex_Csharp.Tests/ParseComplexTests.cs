@@ -71,13 +71,18 @@ public class ParseComplexTests
     [InlineData("sin(pi/2)", "1")]
     [InlineData("logten 100", "2")]
     [InlineData("acosh 2", "1.316957896924816")]
+    [InlineData("cos -1", "0.54030230586814")]
     [InlineData("abs(3+4i)", "5")]
     [InlineData("norm(3+4i)", "25")]
     [InlineData("&deg sin 90", "1")]
     [InlineData("&grad sin 100", "1")]
+    [InlineData("&deg sqrt 4", "2")]
     // operators, bases, decimals and cultures
     [InlineData("5!", "120")]
+    [InlineData("0!", "1")]
     [InlineData("6 xor 3", "5")]
+    [InlineData("6 XOR 3", "5")]
+    [InlineData("5 and -1", "5")]
     [InlineData("7 mod 3", "1")]
     [InlineData("&h 0ff", "255")]
     [InlineData("&o 17", "15")]
@@ -100,6 +105,7 @@ public class ParseComplexTests
     [InlineData("2 3", "n/a: missing an operator  2 [ 3 ] ")]
     [InlineData("#", "Found an unknown or illegal token:  [ #")]
     [InlineData("&o 19", "Found an unknown or illegal token: &o [ 19 ] ")]
+    [InlineData("(0-3)!", "Found an unknown or illegal token: (0-3) [ ! ] ")]
     [InlineData("round(i)", "Specified argument was out of the range of valid values.")]
     public void ErrorsCarryTheirMessage(string expr, string message)
     {

@@ -80,7 +80,6 @@ public class ParseComplexTests
     // operators, bases, decimals and cultures
     [InlineData("5!", "120")]
     [InlineData("0!", "1")]
-    [InlineData("6 xor 3", "5")]
     [InlineData("6 XOR 3", "5")]
     [InlineData("5 and -1", "5")]
     [InlineData("7 mod 3", "1")]

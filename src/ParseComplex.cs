@@ -10,7 +10,6 @@ public class ParseComplex
 
     string sNum;
     Regex ReNum;
-    Regex ReFn;
     Regex ReTot;
     Regex ReSubstitute;
     Match m;
@@ -550,7 +549,6 @@ public class ParseComplex
                     // next operand on the right; both must be real and are truncated to long, with
                     // the shift count truncated to int. "not" is prefix and uses only the right
                     // operand.
-                    var m_ = m;
                     string FunOp = Strings.LCase(m.Value);
                     Advance();
                     double Re1 = 0;
@@ -1084,7 +1082,6 @@ public class ParseComplex
         string sUnclude = "";
         long cursBase = 10;
         bool ret = false;
-        NumberStyles NumberStyle;
         string sPoint = ".";
         try
         {
@@ -1094,7 +1091,6 @@ public class ParseComplex
                     {
                         sUnclude = "[^.0-9abcdef]";
                         cursBase = 16;
-                        NumberStyle = NumberStyles.HexNumber;
                         break;
                     }
 
@@ -1102,7 +1098,6 @@ public class ParseComplex
                     {
                         sUnclude = "[^.0-9]";
                         cursBase = 10;
-                        NumberStyle = NumberStyles.Integer;
                         break;
                     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using System.Globalization;
 using ParseComplex_Csharp.Math10;
@@ -34,7 +33,6 @@ public class ParseComplex
     {
 
         CultureInfo = cultInfo;
-        Initialize();
     }
 
     /// <summary>
@@ -147,7 +145,7 @@ public class ParseComplex
             m = mc[0];
             rslt = AddSubsMultDiv();
             // Every "(" consumed must have a matching ")" consumed.
-            if (!(LP == RP))
+            if (LP != RP)
                 throw new Exception(string.Format(Msg10.Num(101), "'('"));
             // Parsing must stop on the last token, the sentinel; anything earlier means trailing
             // input the grammar did not accept.
@@ -177,7 +175,7 @@ public class ParseComplex
             // so the token array always ends with one token that no operator or operand rule
             // accepts.
             mc1 = ReTot.Matches(expression + Strings.Chr(27).ToString());
-            mc = new Match[mc1.Count - 1 + 1];
+            mc = new Match[mc1.Count];
             mc1.CopyTo(mc, 0);
             rslt = Evaluate(vars);
         }
@@ -260,10 +258,7 @@ public class ParseComplex
                     if (opMul == '*')
                         rslt *= Pow();
                     else
-                    {
-                        var a = Pow();
-                        rslt /= a;
-                    }
+                        rslt /= Pow();
                 }
 
                 if (op_ == '+')
@@ -323,7 +318,7 @@ public class ParseComplex
             Array.Copy(ma, mc, Math.Min(mc.Length + 1, ma.Length));
         // Shifts the tokens from the current position one place right so the inserted operator
         // lands at iC and the current token follows it.
-        for (int i = (mc.Length - 1); i >= (iC); i += -1)
+        for (int i = mc.Length - 1; i >= iC; i--)
             mc[i] = mc[i - 1];
         m = Regex.Match(sOptor, "(?<op>[*\\^])");
         mc[iC] = m;
@@ -447,12 +442,10 @@ public class ParseComplex
                 }
                 else
                 {
-                    decimal dblNum;
-                    dblNum = 0.0m;
+                    decimal dblNum = 0.0m;
                     if (!TryParseHexDecOctBinBaseNum(m.Value, ref dblNum))
                         throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
-                    var rRe = new Rational((double)dblNum);
-                    rslt = new Complex(rRe, new Rational(0.0));
+                    rslt = new Complex((double)dblNum);
                 }
 
                 Advance();
@@ -508,8 +501,7 @@ public class ParseComplex
                 }
                 else if (m.Groups["any"].Success)
                 {
-                    string sErr = string.Format(Msg10.Num(5), errorAt(iC));
-                    throw new Exception(sErr);
+                    throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
                 }
             }
 
@@ -538,7 +530,7 @@ public class ParseComplex
                     if (ra != Math.Floor(ra) || ra < 0)
                         throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
                     ra = Math.Max(ra, 1);
-                    for (int k = ((int)ra - 1); k >= (2); k += -1)
+                    for (int k = (int)ra - 1; k >= 2; k--)
                         ra *= k;
                     rslt = new Complex(ra);
                     Advance();
@@ -571,49 +563,49 @@ public class ParseComplex
                     {
                         case "<<":
                             {
-                                rslt = new Complex((double)((long)Re1 << (int)Re2));
+                                rslt = new Complex((long)Re1 << (int)Re2);
                                 break;
                             }
 
                         case ">>":
                             {
-                                rslt = new Complex((double)((long)Re1 >> (int)Re2));
+                                rslt = new Complex((long)Re1 >> (int)Re2);
                                 break;
                             }
 
                         case "and":
                             {
-                                rslt = new Complex((double)((long)Re1 & (long)Re2));
+                                rslt = new Complex((long)Re1 & (long)Re2);
                                 break;
                             }
 
                         case "or":
                             {
-                                rslt = new Complex((double)((long)Re1 | (long)Re2));
+                                rslt = new Complex((long)Re1 | (long)Re2);
                                 break;
                             }
 
                         case "nor":
                             {
-                                rslt = new Complex((double)~((long)Re1 | (long)Re2));
+                                rslt = new Complex(~((long)Re1 | (long)Re2));
                                 break;
                             }
 
                         case "xor":
                             {
-                                rslt = new Complex((double)((long)Re1 ^ (long)Re2));
+                                rslt = new Complex((long)Re1 ^ (long)Re2);
                                 break;
                             }
 
                         case "nand":
                             {
-                                rslt = new Complex((double)~((long)Re1 & (long)Re2));
+                                rslt = new Complex(~((long)Re1 & (long)Re2));
                                 break;
                             }
 
                         case "not":
                             {
-                                rslt = new Complex((double)~(long)Re2);
+                                rslt = new Complex(~(long)Re2);
                                 break;
                             }
 
@@ -630,8 +622,7 @@ public class ParseComplex
             // means the operand is missing.
             if (rslt == null && !(m.Value[0] == Strings.Chr(27)))
             {
-                string ee = string.Format(Msg10.Num(5), errorAt(iC));
-                throw new Exception(ee);
+                throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
             }
         }
         catch (Exception ex)
@@ -720,7 +711,7 @@ public class ParseComplex
     {
         Initialize();
         string sAux = "";
-        for (int i = iC; i < mc.Count(); i++)
+        for (int i = iC; i < mc.Length; i++)
         {
             sAux = sAux + mc[i].Value;
         }
@@ -931,7 +922,7 @@ public class ParseComplex
 
                             case "sign":
                                 {
-                                    rslt = new Complex((double)Math.Sign(cjoA.pRe.ToDouble));
+                                    rslt = new Complex(Math.Sign(cjoA.pRe.ToDouble));
                                     if (!cjoA.pIm.IsZero())
                                         bNoReal = true;
                                     break;
@@ -1145,7 +1136,7 @@ public class ParseComplex
                 if (i < nDot)
                     Num = Num * cursBase + curNum;
                 else if (i > nDot)
-                    NumSndPart = NumSndPart + curNum / Math.Pow(cursBase, (double)(i - (double)nDot));
+                    NumSndPart = NumSndPart + curNum / Math.Pow(cursBase, i - nDot);
             }
 
             result = Convert.ToDecimal(Num) + Convert.ToDecimal(NumSndPart);

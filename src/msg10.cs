@@ -6,8 +6,7 @@ public class Msg10
     /// </summary>
     public static string Num(long i)
     {
-        long c = i;
-        switch (c)
+        switch (i)
         {
             case 100: return "Expression is empty.";
             // Messages with {0} are composite format strings; the caller must fill them, for

@@ -481,9 +481,9 @@ public class ParseComplex
                 else if (m.Groups["cnt"].Success)
                 {
                     if (m.Value == "e")
-                        rslt = new Complex(2.71828182845904523536);
+                        rslt = new Complex(Math.E);
                     else if (Strings.LCase(m.Value) == "pi")
-                        rslt = new Complex(3.14159265358979323846);
+                        rslt = new Complex(Math.PI);
                     Advance();
                     return rslt;
                 }

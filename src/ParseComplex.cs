@@ -279,7 +279,6 @@ public class ParseComplex
     private Complex Pow()
     {
         Complex rslt;
-        char op_;
         int sign = 1;
         try
         {
@@ -287,7 +286,6 @@ public class ParseComplex
 
             while (Strings.InStr("^", m.Value, Microsoft.VisualBasic.CompareMethod.Binary) > 0)
             {
-                op_ = m.Value[0];
                 Advance();
                 int expSign = 1;
                 // The exponent keeps its own sign so "2^-1" gives 0.5 without flipping the base's

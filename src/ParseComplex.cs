@@ -227,7 +227,7 @@ public class ParseComplex
     // Funcion AddSubsMultDiv
     private Complex AddSubsMultDiv()
     {
-        Complex rsrt;
+        Complex total;
         try
         {
             Complex rslt;
@@ -245,7 +245,7 @@ public class ParseComplex
                     rslt /= Pow();
             }
 
-            rsrt = rslt;
+            total = rslt;
             while (Strings.InStr("-+", m.Value, Microsoft.VisualBasic.CompareMethod.Binary) > 0)
             {
                 op_ = m.Value[0];
@@ -262,9 +262,9 @@ public class ParseComplex
                 }
 
                 if (op_ == '+')
-                    rsrt += rslt;
+                    total += rslt;
                 else if (op_ == '-')
-                    rsrt -= rslt;
+                    total -= rslt;
             }
         }
         catch (Exception ex)
@@ -272,7 +272,7 @@ public class ParseComplex
             throw new Exception(ex.Message);
         }
 
-        return rsrt;
+        return total;
     }
 
     // Funcion Pow
@@ -290,10 +290,10 @@ public class ParseComplex
                 int expSign = 1;
                 // The exponent keeps its own sign so "2^-1" gives 0.5 without flipping the base's
                 // sign.
-                Complex Expont = Token(ref expSign);
+                Complex exponent = Token(ref expSign);
                 if (expSign == -1)
-                    Expont = -Expont;
-                rslt = Complex.opPow(rslt, Expont);
+                    exponent = -exponent;
+                rslt = Complex.opPow(rslt, exponent);
             }
         }
         catch (Exception ex)
@@ -440,10 +440,10 @@ public class ParseComplex
                 }
                 else
                 {
-                    decimal dblNum = 0.0m;
-                    if (!TryParseHexDecOctBinBaseNum(m.Value, ref dblNum))
+                    decimal decNum = 0.0m;
+                    if (!TryParseHexDecOctBinBaseNum(m.Value, ref decNum))
                         throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
-                    rslt = new Complex((double)dblNum);
+                    rslt = new Complex((double)decNum);
                 }
 
                 Advance();
@@ -551,12 +551,12 @@ public class ParseComplex
 
                     double Re2 = 0;
                     int rightSign = 1;
-                    var exIm = Token(ref rightSign);
+                    var rightOperand = Token(ref rightSign);
                     if (rightSign == -1)
-                        exIm = -exIm;
-                    if (exIm.IsReal() == false)
+                        rightOperand = -rightOperand;
+                    if (rightOperand.IsReal() == false)
                         throw new ArgumentOutOfRangeException();
-                    Re2 = exIm.pRe.ToDouble;
+                    Re2 = rightOperand.pRe.ToDouble;
                     switch (FunOp)
                     {
                         case "<<":
@@ -1068,8 +1068,8 @@ public class ParseComplex
     {
         long Num = 0;
         double NumSndPart = 0;
-        string sUnclude = "";
-        long cursBase = 10;
+        string sExclude = "";
+        long radix = 10;
         bool ret = false;
         string sPoint = ".";
         try
@@ -1078,36 +1078,36 @@ public class ParseComplex
             {
                 case Global10.Base.Hexadecimal:
                     {
-                        sUnclude = "[^.0-9abcdef]";
-                        cursBase = 16;
+                        sExclude = "[^.0-9abcdef]";
+                        radix = 16;
                         break;
                     }
 
                 case Global10.Base.Decimal:
                     {
-                        sUnclude = "[^.0-9]";
-                        cursBase = 10;
+                        sExclude = "[^.0-9]";
+                        radix = 10;
                         break;
                     }
 
                 case Global10.Base.Octal:
                     {
-                        sUnclude = "[^.0-7]";
-                        cursBase = 8;
+                        sExclude = "[^.0-7]";
+                        radix = 8;
                         break;
                     }
 
                 case Global10.Base.Binary:
                     {
-                        sUnclude = "[^.01]";
-                        cursBase = 2;
+                        sExclude = "[^.01]";
+                        radix = 2;
                         break;
                     }
             }
             // Eliminar prefijo
             str = str[0] == '&' ? Strings.Mid(str, 3) : str;
 
-            if (Regex.IsMatch(str, "(?i)" + sUnclude + "(?-i)"))
+            if (Regex.IsMatch(str, "(?i)" + sExclude + "(?-i)"))
                 return ret;
             // InStr is 1-based; after subtracting one, nDot is the 0-based index of the point.
             // Without a point it is the length, so every digit counts as integer part.
@@ -1132,9 +1132,9 @@ public class ParseComplex
                 }
 
                 if (i < nDot)
-                    Num = Num * cursBase + curNum;
+                    Num = Num * radix + curNum;
                 else if (i > nDot)
-                    NumSndPart = NumSndPart + curNum / Math.Pow(cursBase, i - nDot);
+                    NumSndPart = NumSndPart + curNum / Math.Pow(radix, i - nDot);
             }
 
             result = Convert.ToDecimal(Num) + Convert.ToDecimal(NumSndPart);

@@ -43,12 +43,12 @@ public class ParseComplex
     {
         get
         {
-            return Global10.us;
+            return Global10.curCulture;
         }
 
         set
         {
-            Global10.us = value;
+            Global10.curCulture = value;
             Initialize();
         }
     }

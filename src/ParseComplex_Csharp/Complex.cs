@@ -124,7 +124,7 @@ namespace ParseComplex_Csharp
 
             public override string ToString()
             {
-                return ToStringComplex(Global10.nDec, Global10.sImg, Global10.us);
+                return ToStringComplex(Global10.nDec, Global10.sImg, Global10.curCulture);
             }
         }
 

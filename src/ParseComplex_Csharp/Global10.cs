@@ -35,7 +35,7 @@ namespace ParseComplex_Csharp
             /// <summary>
             /// en-US gives a '.' decimal separator whatever the machine culture is.
             /// </summary>
-            public static CultureInfo us = new CultureInfo("en-US");
+            public static CultureInfo curCulture = new CultureInfo("en-US");
             #endregion
 
             #region	Settings

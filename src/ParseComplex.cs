@@ -940,7 +940,7 @@ public class ParseComplex
 
                             case "tanh":
                                 {
-                                    rslt = Complex.optanh(cjoA);
+                                    rslt = Complex.opTanH(cjoA);
                                     break;
                                 }
                         }
@@ -1019,7 +1019,7 @@ public class ParseComplex
 
                             case "tan":
                                 {
-                                    rslt = Complex.optan(cjoA);
+                                    rslt = Complex.opTan(cjoA);
                                     break;
                                 }
                         }

@@ -81,13 +81,13 @@ namespace ParseComplex_Csharp
             public static Complex opLn(Complex a) => new Complex(Num.Log(a.N));
             public static Complex opSin(Complex a) => new Complex(Num.Sin(a.N));
             public static Complex opCos(Complex a) => new Complex(Num.Cos(a.N));
-            public static Complex optan(Complex a) => new Complex(Num.Tan(a.N));
+            public static Complex opTan(Complex a) => new Complex(Num.Tan(a.N));
             public static Complex opSec(Complex a) => one / opCos(a);
             public static Complex opCsc(Complex a) => one / opSin(a);
             public static Complex opCot(Complex a) => opCos(a) / opSin(a);
             public static Complex opSinH(Complex a) => new Complex(Num.Sinh(a.N));
             public static Complex opCosH(Complex a) => new Complex(Num.Cosh(a.N));
-            public static Complex optanh(Complex a) => new Complex(Num.Tanh(a.N));
+            public static Complex opTanH(Complex a) => new Complex(Num.Tanh(a.N));
             public static Complex opSecH(Complex a) => one / opCosH(a);
             public static Complex opCscH(Complex a) => one / opSinH(a);
             public static Complex opCotH(Complex a) => opCosH(a) / opSinH(a);

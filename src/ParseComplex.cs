@@ -513,7 +513,7 @@ public class ParseComplex
                 rslt = Token(ref argSign);
                 if (argSign == -1)
                     rslt = -rslt;
-                rslt = new Complex(EvalFn(m_.Value, rslt));
+                rslt = EvalFn(m_.Value, rslt);
             }
 
             else if (m.Groups["lop"].Success)

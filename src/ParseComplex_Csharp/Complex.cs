@@ -29,11 +29,6 @@ namespace ParseComplex_Csharp
                 pIm = im;
             }
 
-            public Complex(Complex c) : this(c.pRe, c.pIm)
-            {
-
-            }
-
             Complex(Num c) : this(c.Real, c.Imaginary)
             {
 

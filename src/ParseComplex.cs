@@ -145,7 +145,7 @@ public class ParseComplex
             m = mc[0];
             rslt = AddSubsMultDiv();
             // Every "(" consumed must have a matching ")" consumed.
-            if (LP != RP)
+            if (!(LP == RP))
                 throw new Exception(string.Format(Msg10.Num(101), "'('"));
             // Parsing must stop on the last token, the sentinel; anything earlier means trailing
             // input the grammar did not accept.
@@ -316,7 +316,7 @@ public class ParseComplex
             Array.Copy(ma, mc, Math.Min(mc.Length + 1, ma.Length));
         // Shifts the tokens from the current position one place right so the inserted operator
         // lands at iC and the current token follows it.
-        for (int i = mc.Length - 1; i >= iC; i--)
+        for (int i = (mc.Length - 1); i >= (iC); i += -1)
             mc[i] = mc[i - 1];
         m = Regex.Match(sOptor, "(?<op>[*\\^])");
         mc[iC] = m;
@@ -528,7 +528,7 @@ public class ParseComplex
                     if (ra != Math.Floor(ra) || ra < 0)
                         throw new Exception(string.Format(Msg10.Num(5), errorAt(iC)));
                     ra = Math.Max(ra, 1);
-                    for (int k = (int)ra - 1; k >= 2; k--)
+                    for (int k = ((int)ra - 1); k >= (2); k += -1)
                         ra *= k;
                     rslt = new Complex(ra);
                     Advance();
